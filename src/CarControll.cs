@@ -133,7 +133,7 @@ public class CarControll : MonoBehaviour {
     // Both masks are single-layer bitmasks, so the OverlapCircle calls below test exactly one
     // layer each.
     groundLayer = 1 << LayerMask.NameToLayer ("Ground");
-    destObjLayerID = 1 << LayerMask.NameToLayer ("Dest_obj");
+    destObjLayerID = 1 << LayerMask.NameToLayer ("Dest_Obj");
     print (groundLayer);
 
     _rigidbody2D = GetComponent<Rigidbody2D> ();
@@ -386,9 +386,7 @@ public class CarControll : MonoBehaviour {
         Vector3 upDirInWolrdSpace = airTorgue * transform.up;
         Vector3 torqueAxis = Vector3.Cross (upDirInWolrdSpace, Vector3.up);
         torqueAxis = Vector3.Project (torqueAxis, transform.forward);
-        // GetSin gets degrees here while Mathf.Sin expects radians; the factor is |sin| of that
-        // raw number.
-        _rigidbody2D.AddTorque (torqueAxis.z * stabilitySpeed * GetSin (transform.localRotation.eulerAngles.z));
+        _rigidbody2D.AddTorque (torqueAxis.z * stabilitySpeed * GetSin (transform.localRotation.eulerAngles.z * Mathf.Deg2Rad));
       }
     }
     //E Stabilisation

@@ -12,8 +12,7 @@ public class DeviceGraphicsController : MonoBehaviour
     void Awake()
     {
         SetGraphicsFilter();
-        // Always stores LOW, whatever SetGraphicsFilter picked for quality.
-        gameController.qualityMode = QualityMode.LOW;
+        gameController.qualityMode = quality;
     }
 
     void SetGraphicsFilter()

@@ -152,6 +152,8 @@ public class GameController : Singleton<GameController> {
 
     public void ResetGame()
     {
+        SetLevelCaR(1, 1, 0);
+        GameProperties.Instance.ClearUnlockedUpdatesLevel();
     }
 
     public void SetLevelCaR(int level, int section, int carIndex)

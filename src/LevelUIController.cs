@@ -367,9 +367,6 @@ public class LevelUIController : MonoBehaviour
     public void UpdateAmmunationText(int ammunationCnt)
     {
         ammunationText.text = ammunationCnt.ToString();
-        // Every ammunition update counts as one gun hit on the car, and that hit is added to the
-        // zombie total on the results screen.
-        carController.zombiesGunHit++;
     }
 
     public void ShowAmmunationCounter(bool show)

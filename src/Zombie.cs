@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Walks to its goal until RemoveGoal. Run over by the car, it counts as one hit and falls as a
+/// ragdoll.
+/// </summary>
+public class Zombie : MonoBehaviour
+{
+    public Transform goal;
+    public float speed = 1f;
+    public Rigidbody2D _rigidbody2D;
+
+    private bool isRagdoll;
+
+    void Update()
+    {
+        if (goal != null && !isRagdoll)
+        {
+            float step = Mathf.Clamp(goal.position.x - transform.position.x, -speed * Time.deltaTime, speed * Time.deltaTime);
+            transform.position += new Vector3(step, 0f, 0f);
+        }
+    }
+
+    void OnCollisionEnter2D(Collision2D collision)
+    {
+        if (!isRagdoll && collision.gameObject.layer == GameController.carAndCarPartsLayerID)
+        {
+            collision.otherRigidbody.GetComponent<CarControll>().zombiesHit++;
+            RemoveGoal();
+            ApplyRagdol(collision.otherRigidbody.velocity);
+        }
+    }
+
+    public void RemoveGoal()
+    {
+        goal = null;
+    }
+
+    public void ApplyRagdol(Vector2 force)
+    {
+        isRagdoll = true;
+        gameObject.layer = GameController.ragdollLayerID;
+        _rigidbody2D.AddForce(force, ForceMode2D.Impulse);
+    }
+}
