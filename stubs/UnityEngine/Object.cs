@@ -99,6 +99,12 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) { if (obj) World.destroyQueue.Add((obj, Time.time + t)); }
         public static void DestroyImmediate(Object obj) { World.DestroyNow(obj); }
 
+        /// <summary>The components of type T on active objects, in the order the objects were made.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return World.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().Where(c => c).ToArray();
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -1,0 +1,115 @@
+// The host: does the Unity editor's and engine's part. It sets the project's layers, tags and layer
+// matrix, registers the scenes built in code, starts the Menu, runs the player loop, and reads typed
+// commands from standard input, one a line:
+//   tap NAME | press NAME | release NAME | wait SECONDS | screen [WORD] | pause | quit
+// Settings come from the environment: GAME_DATA (data folder), GAME_SCREEN (e.g. 1920x1080),
+// GAME_GPU (graphics device name), GAME_LANGUAGE (system language, e.g. German).
+using System;
+using System.Globalization;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+    const float FrameTime = 1f / 60f;
+    static readonly string[] layers = { "Ground", "CarAndCarParts", "Fragments_AC_Zombies", "Ragdoll", "Dest_Obj", "Zombie", "Barel", "PoolPlaceholder", "PoolTrigger" };
+
+    static int Main()
+    {
+        Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? "data";
+        var size = (Environment.GetEnvironmentVariable("GAME_SCREEN") ?? "1920x1080").Split('x');
+        Screen.width = int.Parse(size[0]);
+        Screen.height = int.Parse(size[1]);
+        SystemInfo.graphicsDeviceName = Environment.GetEnvironmentVariable("GAME_GPU") ?? "Adreno (TM) 640";
+        Application.systemLanguage = Enum.Parse<SystemLanguage>(Environment.GetEnvironmentVariable("GAME_LANGUAGE") ?? "English");
+
+        SetUpLayers();
+        SceneManager.Register("Menu", MenuScene.Build);
+        for (int level = 1; level <= 4; level++)
+            for (int section = 1; section <= 3; section++)
+            {
+                int l = level, s = section;
+                SceneManager.Register("lvl_" + l + "_" + s, () => LevelScene.Build(l, s));
+            }
+        SceneManager.LoadScene("Menu");
+        PlayerLoop.Frame(FrameTime);
+        PlayerLoop.Broadcast("OnApplicationFocus", true);
+
+        string line;
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "tap": Button(arg, b => { b.Press(); b.Release(); b.Click(); }); break;
+                case "press": Button(arg, b => b.Press()); break;
+                case "release": Button(arg, b => b.Release()); break;
+                case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "screen": PrintScreen(arg); break;
+                case "pause":
+                    PlayerLoop.Broadcast("OnApplicationFocus", false);
+                    PlayerLoop.Broadcast("OnApplicationPause", true);
+                    PlayerLoop.Broadcast("OnApplicationPause", false);
+                    PlayerLoop.Broadcast("OnApplicationFocus", true);
+                    break;
+                case "quit": Application.Quit(); break;
+                default: Console.WriteLine("unknown command: " + line); break;
+            }
+            PlayerLoop.Frame(FrameTime);
+        }
+        Console.WriteLine("quit");
+        return 0;
+    }
+
+    static void SetUpLayers()
+    {
+        LayerMask.Define(0, "Default");
+        for (int i = 0; i < layers.Length; i++) LayerMask.Define(8 + i, layers[i]);
+        int placeholder = LayerMask.NameToLayer("PoolPlaceholder"), trigger = LayerMask.NameToLayer("PoolTrigger");
+        for (int i = 0; i < 32; i++)
+        {
+            if (i != trigger) Physics2D.IgnoreLayerCollision(placeholder, i);
+            if (i != placeholder) Physics2D.IgnoreLayerCollision(trigger, i);
+        }
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Ragdoll"), LayerMask.NameToLayer("CarAndCarParts"));
+    }
+
+    static void Button(string name, Action<tk2dUIItem> act)
+    {
+        var button = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(b => b.name == name);
+        if (button == null) Console.WriteLine("no active button " + name);
+        else act(button);
+    }
+
+    static void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds && !Application.quitRequested; t += FrameTime) PlayerLoop.Frame(FrameTime);
+    }
+
+    static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+    /// <summary>Each active text, sprite and GUI label as it would be seen: path, text or sprite,
+    /// alpha and position; with a word, only those whose path holds it.</summary>
+    static void PrintScreen(string word)
+    {
+        foreach (var c in UnityEngine.Object.FindObjectsOfType<Component>())
+        {
+            string shown = c is TextMeshPro t && t.enabled && t.text != "" ? "\"" + t.text + "\" a=" + t.color.a.ToString("0.00", CultureInfo.InvariantCulture)
+                : c is tk2dBaseSprite s && s.enabled ? "sprite=" + s.spriteName + " a=" + s.color.a.ToString("0.00", CultureInfo.InvariantCulture)
+                : c is LineRenderer l && l.enabled ? string.Format(CultureInfo.InvariantCulture, "line ({0:0.00}, {1:0.00})-({2:0.00}, {3:0.00})",
+                    l.GetPosition(0).x, l.GetPosition(0).y, l.GetPosition(l.positionCount - 1).x, l.GetPosition(l.positionCount - 1).y)
+                : null;
+            string path = Path(c.transform);
+            if (shown == null || !path.Contains(word)) continue;
+            var p = c.transform.position;
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} ({2:0.00}, {3:0.00})", path, shown, p.x, p.y));
+        }
+        PlayerLoop.RunGUI();
+        foreach (var label in GUI.labels)
+            if (("GUI/" + label.text).Contains(word)) Console.WriteLine("GUI \"" + label.text + "\"");
+    }
+}
