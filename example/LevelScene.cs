@@ -41,7 +41,7 @@ static class LevelScene
         Zombie(70, true);
         Prefabs.Crate("crate", 90);
         var barrel = new GameObject("barrel") { layer = Layer("Barel") };
-        barrel.transform.position = new Vector3(130, 0.5f, 0);
+        barrel.transform.position = new Vector3(130, 0, 0);
         barrel.AddComponent<Rigidbody2D>();
         barrel.AddComponent<CircleCollider2D>();
         var explosion = barrel.AddComponent<ExplosionForce>();

@@ -3,7 +3,8 @@
 // commands from standard input, one a line:
 //   tap NAME | press NAME | release NAME | wait SECONDS | screen [WORD] | pause | quit
 // Settings come from the environment: GAME_DATA (data folder), GAME_SCREEN (e.g. 1920x1080),
-// GAME_GPU (graphics device name), GAME_LANGUAGE (system language, e.g. German).
+// GAME_GPU (graphics device name), GAME_LANGUAGE (system language, e.g. German). Frames keep pace
+// with the clock, as the game reads the clock for its average speed; GAME_FAST=1 runs them at once.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -34,7 +35,7 @@ static class Program
                 SceneManager.Register("lvl_" + l + "_" + s, () => LevelScene.Build(l, s));
             }
         SceneManager.LoadScene("Menu");
-        PlayerLoop.Frame(FrameTime);
+        Frame();
         PlayerLoop.Broadcast("OnApplicationFocus", true);
 
         string line;
@@ -59,10 +60,19 @@ static class Program
                 case "quit": Application.Quit(); break;
                 default: Console.WriteLine("unknown command: " + line); break;
             }
-            PlayerLoop.Frame(FrameTime);
+            Frame();
         }
         Console.WriteLine("quit");
         return 0;
+    }
+
+    static string scene;
+
+    /// <summary>One frame; says when a scene has loaded.</summary>
+    static void Frame()
+    {
+        PlayerLoop.Frame(FrameTime);
+        if (scene != SceneManager.activeSceneName) Console.WriteLine("scene " + (scene = SceneManager.activeSceneName));
     }
 
     static void SetUpLayers()
@@ -87,29 +97,44 @@ static class Program
 
     static void Wait(float seconds)
     {
-        for (float t = 0; t < seconds && !Application.quitRequested; t += FrameTime) PlayerLoop.Frame(FrameTime);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        bool fast = Environment.GetEnvironmentVariable("GAME_FAST") == "1";
+        for (float t = 0; t < seconds && !Application.quitRequested; t += FrameTime)
+        {
+            Frame();
+            int ahead = (int)((t + FrameTime) * 1000 - clock.ElapsedMilliseconds);
+            if (!fast && ahead > 0) System.Threading.Thread.Sleep(ahead);
+        }
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
-    /// <summary>Each active text, sprite and GUI label as it would be seen: path, text or sprite,
-    /// alpha and position; with a word, only those whose path holds it.</summary>
+    /// <summary>Each active text, sprite, line and GUI label as it would be seen: path, text or sprite,
+    /// colour (alpha last), position and any turn; with a word, only those whose path holds it.</summary>
     static void PrintScreen(string word)
     {
         foreach (var c in UnityEngine.Object.FindObjectsOfType<Component>())
         {
-            string shown = c is TextMeshPro t && t.enabled && t.text != "" ? "\"" + t.text + "\" a=" + t.color.a.ToString("0.00", CultureInfo.InvariantCulture)
-                : c is tk2dBaseSprite s && s.enabled ? "sprite=" + s.spriteName + " a=" + s.color.a.ToString("0.00", CultureInfo.InvariantCulture)
-                : c is LineRenderer l && l.enabled ? string.Format(CultureInfo.InvariantCulture, "line ({0:0.00}, {1:0.00})-({2:0.00}, {3:0.00})",
-                    l.GetPosition(0).x, l.GetPosition(0).y, l.GetPosition(l.positionCount - 1).x, l.GetPosition(l.positionCount - 1).y)
+            string shown = c is TextMeshPro t && t.enabled && t.text != "" ? "\"" + t.text + "\" " + Hex(t.color)
+                : c is tk2dBaseSprite s && s.enabled ? "sprite=" + s.spriteName + " " + Hex(s.color)
+                : c is LineRenderer l && l.enabled ? "line " + Point(l.GetPosition(0)) + "-" + Point(l.GetPosition(l.positionCount - 1))
+                : c is Renderer r && r.enabled ? "mesh"
                 : null;
             string path = Path(c.transform);
             if (shown == null || !path.Contains(word)) continue;
-            var p = c.transform.position;
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} ({2:0.00}, {3:0.00})", path, shown, p.x, p.y));
+            float turn = c.transform.eulerAngles.z;
+            Console.WriteLine(path + " " + shown + " " + Point(c.transform.position) + (turn > 0.005f && turn < 359.995f ? " rot=" + turn.ToString("0.0", CultureInfo.InvariantCulture) : ""));
         }
         PlayerLoop.RunGUI();
         foreach (var label in GUI.labels)
-            if (("GUI/" + label.text).Contains(word)) Console.WriteLine("GUI \"" + label.text + "\"");
+            if (("GUI/" + label.text).Contains(word))
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "GUI \"{0}\" ({1}, {2}, {3}, {4})", label.text, label.rect.x, label.rect.y, label.rect.width, label.rect.height));
+    }
+
+    static string Point(Vector3 p) { return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00})", p.x, p.y); }
+
+    static string Hex(Color c)
+    {
+        return "#" + string.Concat(new[] { c.r, c.g, c.b, c.a }.Select(v => ((int)Math.Round(Mathf.Clamp01(v) * 255)).ToString("X2")));
     }
 }

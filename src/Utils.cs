@@ -44,7 +44,7 @@ public static class Utils
     /// </summary>
     private static float[,] sectionDistances =
     {
-        { 230, 260, 290 },
+        { 220, 250, 280 },
         { 320, 350, 380 },
         { 410, 440, 470 },
         { 500, 530, 560 }
