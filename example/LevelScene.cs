@@ -148,7 +148,7 @@ static class LevelScene
         Button(uiGO, uiGO, "", "RotateBack", "RotateKeysUp");
         Button(uiGO, uiGO, "", "RotateFront", "RotateKeysUp");
         Button(uiGO, uiGO, "ShowPause");
-        ui.turboButton = Child(uiGO, "turboButton");
+        ui.turboButton = Sprite(uiGO, "turboButton", "turbo_button").gameObject;
         Button(ui.turboButton, uiGO, "", "UseTurbo", "TurboUp");
         Button(ui.turboButton, uiGO, "ShowTurboTutWindow");
         ui.turboTutGO = Child(uiGO, "turboTutGO", 0, 0, false);

@@ -35,6 +35,7 @@ static class MenuScene
         garage.cantBuyUpgradeColor = Color.red;
         garage.disabledBuyBtnColor = new Color(0.5f, 0.5f, 0.5f, 1f);
         ui.playerMoneyText = Text(garageGO, "playerMoneyText", "", 6, 4.5f);
+        ui.playerMoneyText.color = new Color32(221, 188, 138, 255);
         ui.moneyText = ui.playerMoneyText;
         ui.moneyTextGO = ui.playerMoneyText.gameObject;
         ui.stageText = Text(garageGO, "stageText", "", 0, 4.5f);

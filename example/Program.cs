@@ -115,7 +115,7 @@ static class Program
     {
         foreach (var c in UnityEngine.Object.FindObjectsOfType<Component>())
         {
-            string shown = c is TextMeshPro t && t.enabled && t.text != "" ? "\"" + t.text + "\" " + Hex(t.color)
+            string shown = c is TextMeshPro t && t.enabled && t.text != "" ? "\"" + t.text.Replace("\n", "\\n") + "\" " + Hex(t.color)
                 : c is tk2dBaseSprite s && s.enabled ? "sprite=" + s.spriteName + " " + Hex(s.color)
                 : c is LineRenderer l && l.enabled ? "line " + Point(l.GetPosition(0)) + "-" + Point(l.GetPosition(l.positionCount - 1))
                 : c is Renderer r && r.enabled ? "mesh"

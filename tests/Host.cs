@@ -24,12 +24,15 @@ static class Host
             "int playerMoney " + money, "int actualLevel " + level, "int actualSection " + section, "int actualCarIndex " + car }.Concat(more).ToArray());
     }
 
-    /// <summary>Writes the upgrade file: a level for each of the eight upgrades of each car.</summary>
-    public static void Upgrades(string data, int[] miniCooper, int[] dodge = null, int[] porsche = null, int[] mercedes = null)
+    /// <summary>Writes the upgrade file with the eight upgrade levels of one car, by car index.</summary>
+    public static string Upgrades(string data, int car, params int[] levels)
     {
-        string Row(int[] r) { return "[" + string.Join(",", r ?? new int[8]) + "]"; }
+        var rows = new string[4];
+        for (int c = 0; c < 4; c++) rows[c] = "[" + string.Join(",", c == car ? levels : new int[8]) + "]";
+        // The file's keys hold the cars 0, 1, 2 and 3 in this order, as GameProperties reads them.
         File.WriteAllText(Path.Combine(data, "unlockedUpdates.data"),
-            "{\"miniCooper\":" + Row(miniCooper) + ",\"porshce\":" + Row(porsche) + ",\"mercedes\":" + Row(mercedes) + ",\"dodge\":" + Row(dodge) + "}");
+            "{\"miniCooper\":" + rows[0] + ",\"porshce\":" + rows[1] + ",\"mercedes\":" + rows[2] + ",\"dodge\":" + rows[3] + "}");
+        return data;
     }
 
     public static string Run(string data, string script, bool fast = true, string screen = null, string language = null, string gpu = null)
