@@ -68,11 +68,14 @@ static class Program
 
     static string scene;
 
-    /// <summary>One frame; says when a scene has loaded.</summary>
+    /// <summary>One frame; when it has loaded a scene, says so and runs the scene's first frame, so
+    /// that its scripts have started before the player can touch it.</summary>
     static void Frame()
     {
         PlayerLoop.Frame(FrameTime);
-        if (scene != SceneManager.activeSceneName) Console.WriteLine("scene " + (scene = SceneManager.activeSceneName));
+        if (scene == SceneManager.activeSceneName) return;
+        Console.WriteLine("scene " + (scene = SceneManager.activeSceneName));
+        PlayerLoop.Frame(FrameTime);
     }
 
     static void SetUpLayers()
