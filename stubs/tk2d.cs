@@ -20,7 +20,7 @@ public class tk2dSlicedSprite : tk2dBaseSprite { }
 public class tk2dTiledSprite : tk2dBaseSprite { }
 public class tk2dClippedSprite : tk2dBaseSprite
 {
-    public Vector2 clipTopRight = Vector2.one;
+    public Vector2 clipTopRight = new Vector2(1, 1);
 }
 
 public class tk2dCamera : Behaviour

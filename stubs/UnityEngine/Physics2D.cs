@@ -18,7 +18,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: the host fills the project's layer table.</summary>
         public static void Define(int layer, string name) { names[layer] = name; }
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-        public static string LayerToName(int layer) { return names[layer] ?? ""; }
         public override string ToString() { return value.ToString(); }
     }
 
@@ -37,7 +36,6 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
 
         public Vector2 velocity { get { return _velocity; } set { _velocity = value; sleeping = false; } }
-        public Vector2 position { get { return transform.position; } }
 
         public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
         public void AddForce(Vector2 f, ForceMode2D mode)
@@ -101,7 +99,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal Vector2 half { get { var s = transform.lossyScale; return new Vector2(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y)) / 2f; } }
         internal override bool Overlaps(Vector2 point, float r)
         {
@@ -117,37 +115,30 @@ namespace UnityEngine
         }
     }
 
-    public struct JointMotor2D { public float motorSpeed; public float maxMotorTorque; }
+    public struct JointMotor2D { }
 
     public class WheelJoint2D : Behaviour
     {
         public bool useMotor;
-        public JointMotor2D motor;
-        public Rigidbody2D connectedBody;
     }
 
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
         /// <summary>The other body's rigidbody, as the game's scripts read it.</summary>
         public Rigidbody2D otherRigidbody { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public static class Physics2D
     {
         static readonly bool[,] ignored = new bool[32, 32];
         static HashSet<(int, int)> touching = new HashSet<(int, int)>();
-        public static bool queriesHitTriggers = true;
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
             ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
         static List<Collider2D> Live() { return World.Active<Collider2D>().Where(c => c.enabled).ToList(); }
 
@@ -200,7 +191,7 @@ namespace UnityEngine
         {
             Rigidbody2D mine = self.attachedRigidbody, theirs = other.attachedRigidbody;
             Vector2 v1 = mine == null ? Vector2.zero : mine.velocity, v2 = theirs == null ? Vector2.zero : theirs.velocity;
-            return new Collision2D { gameObject = other.gameObject, collider = other, rigidbody = theirs, otherRigidbody = theirs, relativeVelocity = v2 - v1 };
+            return new Collision2D { gameObject = other.gameObject, otherRigidbody = theirs, relativeVelocity = v2 - v1 };
         }
     }
 }

@@ -22,10 +22,9 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static bool fullScreen;
         public static bool autorotateToLandscapeLeft;
         public static bool autorotateToLandscapeRight;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     public static class SystemInfo
@@ -74,12 +73,8 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
         public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, "string", value); }
         public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
         public static float GetFloat(string key, float defaultValue = 0) { var v = Get(key, "float"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
-        public static void DeleteKey(string key) { Prefs().Remove(key); Save(); }
-        public static void DeleteAll() { Prefs().Clear(); Save(); }
         public static void Save() { File.WriteAllLines(FilePath, Prefs().Select(p => p.Value.type + "\t" + p.Key + "\t" + p.Value.value)); }
     }
 
@@ -97,7 +92,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public byte[] bytes { get; internal set; }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
     }
 
     /// <summary>Loads text assets from the Resources folder beside the program.</summary>
@@ -116,7 +110,6 @@ namespace UnityEngine
     {
         public static TextWriter output = Console.Out;
         public static void Log(object message) { output.WriteLine(message); }
-        public static void LogWarning(object message) { output.WriteLine("Warning: " + message); }
         public static void LogError(object message) { output.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { output.WriteLine("Exception: " + e); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -140,16 +133,11 @@ namespace UnityEngine
     /// <summary>Keeps the playing state only; no sound is made.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public bool loop;
-        public bool playOnAwake;
-        public float volume = 1f;
         public float pitch = 1f;
         public bool isPlaying { get; private set; }
         public int oneShotsPlayed;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
         public void PlayOneShot(AudioClip c, float volumeScale) { oneShotsPlayed++; }
     }
@@ -172,9 +160,8 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         static HashSet<Renderer> visible = new HashSet<Renderer>();
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         public int sortingOrder;
-        public bool isVisible { get { return visible.Contains(this); } }
         internal virtual Vector2 WorldSize { get { var s = transform.lossyScale; return new Vector2(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y)); } }
 
         internal static void UpdateVisibility()
@@ -211,9 +198,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public static Camera main { get { return World.Active<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
+        public static Camera main { get { return World.Active<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         internal Vector2 HalfSize { get { return new Vector2(orthographicSize * aspect, orthographicSize); } }
 
