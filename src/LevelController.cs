@@ -93,7 +93,6 @@ public class LevelController : MonoBehaviour
 
     public void CallResultScreen()
     {
-        LockControlls();
         levelUIController.ShowResultScreen(Mathf.Max(0f, carController.transform.position.x - sectionStartX));
     }
 
