@@ -205,7 +205,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
@@ -270,7 +269,6 @@ namespace UnityEngine
             if (waiting is WaitForFixedUpdate) return fixedStep;
             if (fixedStep) return false;
             if (waiting is WaitForSeconds w) return Time.time >= w.until;
-            if (waiting is Coroutine c) return c.done;
             return true;
         }
     }

@@ -10,12 +10,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float time;
-        public static float unscaledTime;
         public static float deltaTime;
         public static float unscaledDeltaTime;
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static int frameCount;
     }
 
     /// <summary>All live objects, the lifecycle messages and the end-of-frame destroys.</summary>
@@ -123,9 +121,7 @@ namespace UnityEngine
 
         public static void Frame(float seconds)
         {
-            Time.frameCount++;
             Time.unscaledDeltaTime = seconds;
-            Time.unscaledTime += seconds;
             float scaled = seconds * Time.timeScale;
             RunStarts();
             fixedAccumulator += scaled;
