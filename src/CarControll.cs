@@ -31,7 +31,7 @@ public class CarControll : MonoBehaviour {
 
   [Space (15)]
   [Header ("Speed")]
-  public float maxSpeed = -3000f;
+  public float maxSpeed = 3000f;
   public float accelerationRate = 1000f;
   public float decelerationRate = 800f;
 
@@ -203,8 +203,8 @@ public class CarControll : MonoBehaviour {
           if (!motorAudioSource.isPlaying) {
             motorAudioSource.Play ();
           }
-          // pitchCoef is 0.7 * speed / maxSpeed; with the default maxSpeed of -3000 the result is
-          // negative, so the clamp keeps the pitch at 0.45.
+          // pitchCoef is 0.7 * speed / maxSpeed; with the default maxSpeed of 3000 the result stays
+          // small, so the clamp keeps the pitch at 0.45.
           float pitchCoef = 0.7f * _rigidbody2D.velocity.magnitude / maxSpeed;
           motorAudioSource.pitch = Mathf.Clamp (pitchCoef, 0.45f, 1.1f);
         } else {

@@ -759,7 +759,6 @@ public class GarageController : MonoBehaviour
                 menuUIController.SetFuelTutorialArrows(false);
                 menuUIController.SetBuyBtnTutorialArrows(false);
                 CloseUpdateWindow();
-                MoneyController.BuySomething(updateToBuyPrice);
                 menuUIController.menuMusicController.PlayDrillSound();
                 menuUIController.UpdatePlayersMoneyText();
             }

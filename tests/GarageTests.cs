@@ -36,6 +36,12 @@ public class GarageTests
         Assert.Contains("window5/price \"100 $\"", output);
         Assert.Contains("infoWindowPrice \"100 $\"", output);
         Assert.Contains("\"miniCooper\":[0,0,0,0,1,0,0,0]", Upgrades(data));
+
+        // The tutorial's first purchase is paid once too.
+        data = Data("int showIntro 0", "int tutorialStep1 0", "int playerMoney 120");
+        output = Run(data, "wait 2; tap window5; wait 1; tap BuyUpdate; wait 1; screen playerMoney");
+        Assert.Contains("\"70\"", Assert.Single(Lines(output, "playerMoney")));
+        Assert.Contains("\"miniCooper\":[0,0,0,0,1,0,0,0]", Upgrades(data));
     }
 
     [Fact]
