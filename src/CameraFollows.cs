@@ -15,7 +15,7 @@ public class CameraFollows : MonoBehaviour
     public float backgroundSize;
     public Transform[] layers;
 
-    Vector2 _position;
+    Vector3 _position;
     Vector2 _cameraLeftBound;
     float leftWallOfset;
     float leftTriggerOffset;

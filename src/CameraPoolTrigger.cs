@@ -132,7 +132,7 @@ public class CameraPoolTrigger : MonoBehaviour
     {
         // World position of the incoming object's origin, so the pooled copy appears exactly where
         // the placeholder was.
-        Vector2 spawnPosition = collision.gameObject.transform.TransformPoint(Vector2.zero);
+        Vector3 spawnPosition = collision.gameObject.transform.TransformPoint(Vector2.zero);
         Quaternion rotation = collision.gameObject.transform.rotation;
 
         var colisionName = collision.gameObject.name;

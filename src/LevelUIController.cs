@@ -344,7 +344,7 @@ public class LevelUIController : MonoBehaviour
             text3.gameObject.SetActive(false);
             text3.text = string.Empty;
         }
-
+        tooSlowTextGOId = 0;
 
     }
 

@@ -613,7 +613,7 @@ public class MapController : MonoBehaviour {
             for (int i = 0; i < checkpoints.Length; i++) {
                 // Checkpoints that have not been reached are tinted with the locked colour.
                 // AnimateDots later fades the newest one from this colour to red.
-                if (i < stepToUpTo) {
+                if (i < stepToUpTo - 1) {
                     checkpoints[i].color = redCircleColor;
                 } else {
                     checkpoints[i].color = lockedRedCircleColor;
@@ -694,9 +694,9 @@ public class MapController : MonoBehaviour {
 
         marker.transform.position = checkpoints[limit - 1].transform.position;
         if (PlayerPrefs.HasKey("gameFinished")) {
-            // In the finished game, 11 points joined by 10 static segments. AnimateDots returns
+            // In the finished game, 12 points joined by 11 static segments. AnimateDots returns
             // early in this state, so no line is animated.
-            limit = 11;
+            limit = 12;
             for (int i = 0; i < limit - 1; i++) {
                 GameObject lrGO = Instantiate(lineRenderer, Vector3.zero, Quaternion.identity, lineRenderersParent.transform);
                 LineRenderRepeat lrr = lrGO.GetComponent<LineRenderRepeat>();
